@@ -34,7 +34,7 @@ public class CustomButton : MonoBehaviour
         {
             return;
         }
-        // Reapplies the inspector state each time the button is shown, because parents toggling it
+        // Reapplies the current state each time the button is shown, because parents toggling it
         // on can leave it looking stale.
         ModifyButton(isSelected, disableOnSelect);
     }
@@ -46,6 +46,7 @@ public class CustomButton : MonoBehaviour
     /// <param name="_disableOnSelect">Bool controlling whether the button should be non-interactable after being selected or not</param>
     public void ModifyButton(bool _isSelected, bool _disableOnSelect = true)
     {
+        isSelected = _isSelected;
         if (buttonImage)
         {
             buttonImage.color = _isSelected ? highlightedImageColor : normalImageColor;
