@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.XR.ARFoundation;
 
 /// <summary>
 /// The start's commands, one a line: what the app's controls, the player's input and the device do.
@@ -43,6 +44,16 @@ public static class Commands
                 var type = words[0] == "click" ? EventTriggerType.PointerClick : words[0] == "begindrag" ? EventTriggerType.BeginDrag
                     : words[0] == "drag" ? EventTriggerType.Drag : EventTriggerType.EndDrag;
                 Scene.Find("DragHandle").GetComponent<EventTrigger>().Deliver(type, new PointerEventData { position = new Vector2(Number(args[0]), Number(args[1])) });
+                break;
+            case "plane":
+                Scene.Find("ARCameraRig").GetComponent<ARPlaneManager>().Detect(new Vector3(Number(args[0]), Number(args[1]), Number(args[2])));
+                break;
+            case "camera":
+                Application.webCamAuthorized = args[0] == "grant";
+                break;
+            case "pause":
+            case "resume":
+                Engine.Pause(words[0] == "pause");
                 break;
             case "show":
                 var roots = args.Length == 0 ? Engine.Objects.Where(o => o.transform.parent == null) : new[] { Scene.Find(args[0]) };

@@ -53,7 +53,15 @@ namespace Bloc.ARFramework
 
         private void ARController_OnARStateChanged(bool isAR)
         {
+            foreach (var camera in freeplayCameras)
+            {
+                camera.enabled = !isAR;
+            }
 
+            foreach (var camera in arCameras)
+            {
+                camera.enabled = isAR;
+            }
         }
     }
 }

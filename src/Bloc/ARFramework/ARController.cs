@@ -67,13 +67,12 @@ namespace Bloc.ARFramework
 
         private bool HasCameraPermission()
         {
-            // Always returns false, so the check above always applies.
-            return false;
+            return Application.HasUserAuthorization(UserAuthorization.WebCam);
         }
 
         private void RequestCameraPermission()
         {
-
+            Application.RequestUserAuthorization(UserAuthorization.WebCam);
         }
     }
 
