@@ -51,6 +51,9 @@ public static class Commands
             case "camera":
                 Application.webCamAuthorized = args[0] == "grant";
                 break;
+            case "page":
+                Scene.Find("InAppBrowserBridge").GetComponent<InAppBrowserBridge>().onJSCallback.Invoke(string.Join(" ", args));
+                break;
             case "pause":
             case "resume":
                 Engine.Pause(words[0] == "pause");
