@@ -598,7 +598,7 @@ public class GameController : MonoBehaviour
         // Returns to whichever viewing mode was active before the popups opened, and always
         // reopens on the overview tab.
         currentMode = wasArModeOn ? mode.arMode : mode.freeplayMode;
-        currentSubPopup = subPopup.overview;
+        ButtonSubPopup(0);
         UpdateModes();
 
         if (wasArModeOn)

@@ -215,6 +215,12 @@ public class AppTests : AppTest
         Run("GameController.ButtonClosePopups");
         Assert.True(Shown("SideMenu") && Shown("FreePlayButtonActive"));
         Assert.False(Shown("Popups"));
+
+        Run("GameController.ButtonOpenPopups");
+        Assert.True(Shown("UI/Popups/PopupContent3/Overview") && Highlighted("OverviewButton"));
+        Assert.False(Get<Button>("OverviewButton").interactable);
+        Assert.False(Shown("UI/Popups/PopupContent3/Experience") || Highlighted("ExperienceButton"));
+        Assert.True(Get<Button>("ExperienceButton").interactable);
     }
 
     [Fact]
