@@ -167,9 +167,9 @@ public class GameController : MonoBehaviour
 
     private void Awake()
     {
-        // Forces the desktop path on every platform, so Initialize dims and disables the AR
-        // buttons and hides the weblinks, and UpdateModes shows the PC tutorial and controls.
-        isMobileBuild = false;
+        // Off a mobile device Initialize dims and disables the AR buttons and hides the weblinks,
+        // and UpdateModes shows the PC tutorial and controls.
+        isMobileBuild = Application.isMobilePlatform;
     }
 
     void Start()
@@ -756,10 +756,10 @@ public class GameController : MonoBehaviour
         ResetModel();
         UpdateModelVisibility();
         ResetCameraInstant();
-        // The freeplay camera and the AR camera rig are never meant to render together; the AR rig
-        // is only turned on here, never turned off.
+        // The freeplay camera and the AR camera rig are never meant to render together, so each is
+        // on only in its own mode.
         freeplayCamera.gameObject.SetActive(currentMode != mode.arMode);
-        if (currentMode == mode.arMode) arCamera.SetActive(true);
+        arCamera.SetActive(currentMode == mode.arMode);
         arController.gameObject.SetActive(currentMode == mode.arMode);
         // Not checked before the SetActive call above, so a missing arController throws there
         // before this check is reached.

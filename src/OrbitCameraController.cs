@@ -112,7 +112,7 @@ public class OrbitCameraController : MonoBehaviour
 	private bool isEditor;
 	void Awake()
 	{
-		isMobileBuild = false;
+		isMobileBuild = Application.isMobilePlatform;
 	}
 
 	void Start()
@@ -336,9 +336,9 @@ public class OrbitCameraController : MonoBehaviour
 		RaycastHit hit;
 		if(Physics.Raycast(rayUi, out hit, Mathf.Infinity))
 		{
-			// This is an equality test, so it stops interaction only when the mask holds exactly
-			// the hit object's layer. It only acts on the first frame of a press.
-			if(1 << hit.transform.gameObject.layer == interactionStopLayersUICamera.value
+			// Stops interaction when the mask holds the hit object's layer. It only acts on the
+			// first frame of a press.
+			if(((1 << hit.transform.gameObject.layer) & interactionStopLayersUICamera.value) != 0
 				&& firstPress)
 			{
 				interactionEnabled = false;
@@ -348,7 +348,7 @@ public class OrbitCameraController : MonoBehaviour
 
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity))
 		{
-			if(1 << hit.transform.gameObject.layer == interactionStopLayers.value
+			if(((1 << hit.transform.gameObject.layer) & interactionStopLayers.value) != 0
 				&& firstPress)
 			{
 				interactionEnabled = false;

@@ -161,8 +161,8 @@ public class SlideMenu : MonoBehaviour
 
         Vector3 globalMousePos = uiCamera.ScreenToWorldPoint(data.position);
         dragOffset = this.rectTransform.position - globalMousePos;
-        dragOffset = new Vector3(Mathf.Abs(this.rectTransform.position.x - globalMousePos.x),
-            Mathf.Abs(this.rectTransform.position.y - globalMousePos.y), 0f);
+        dragOffset = new Vector3(this.rectTransform.position.x - globalMousePos.x,
+            this.rectTransform.position.y - globalMousePos.y, 0f);
 
 
         Debug.Log("GlobalMousePos: " + globalMousePos);
@@ -179,18 +179,19 @@ public class SlideMenu : MonoBehaviour
     public void OnDragDelegate(PointerEventData data)
     {
         Vector3 globalMousePos = uiCamera.ScreenToWorldPoint(data.position);
+        var localMousePos = rectTransform.parent.InverseTransformPoint(globalMousePos + dragOffset);
 
-        // Clamping to the drag bounds keeps the menu between open and closed while it follows the
-        // pointer; z is left unchanged.
-        var x = Mathf.Clamp(globalMousePos.x + dragOffset.x,
+        // Clamping to the drag bounds, in the parent's local space as the bounds are, keeps the
+        // menu between open and closed while it follows the pointer; z is left unchanged.
+        var x = Mathf.Clamp(localMousePos.x,
             dragBoundaryMin.x,
             dragBoundaryMax.x);
-        var y = Mathf.Clamp(globalMousePos.y + dragOffset.y,
+        var y = Mathf.Clamp(localMousePos.y,
             dragBoundaryMin.y,
             dragBoundaryMax.y);
-        this.rectTransform.position = new Vector3(x,
+        this.rectTransform.localPosition = new Vector3(x,
             y,
-            rectTransform.position.z);
+            rectTransform.localPosition.z);
     }
 
     private void SetupHandleEventTriggers()
@@ -394,7 +395,7 @@ public class SlideMenu : MonoBehaviour
         // 0 at the open position, 1 at the closed one. Example: 24.5 units from open with
         // slideDistance 98 gives 0.25.
         var currentDragPercentageToOpenPos =
-            Vector2.Distance(rectTransform.position, menuPositionOpen) / (slideDistance);
+            Vector2.Distance(rectTransform.localPosition, menuPositionOpen) / (slideDistance);
         Debug.Log(currentDragPercentageToOpenPos);
 
         // With the default 0.5 thresholds, below 0.5 opens, above 0.5 closes, and exactly 0.5

@@ -37,11 +37,11 @@ public class UIElementDocker : MonoBehaviour
                 originalPosition = new Vector3(modifierVector.x, originalPosition.y, originalPosition.z);
                 break;
             case DOCK_POSITION_H.Right:
-                modifierVector = uiCamera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
+                modifierVector = uiCamera.ScreenToWorldPoint(new Vector3(Screen.width, 0, uiCamera.nearClipPlane));
                 originalPosition = new Vector3(modifierVector.x, originalPosition.y, originalPosition.z);
                 break;
             case DOCK_POSITION_H.Middle:
-                modifierVector = uiCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, 0, 0));
+                modifierVector = uiCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, 0, uiCamera.nearClipPlane));
                 originalPosition = new Vector3(modifierVector.x, originalPosition.y, originalPosition.z);
                 break;
         }

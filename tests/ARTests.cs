@@ -30,7 +30,7 @@ public class ARTests : AppTest
 
         Run("GameController.ButtonFreeplay");
         Assert.True(Shown("FreeplayCamera") && Get<Button>("ViewportsButton").enabled);
-        Assert.False(Shown("ARFramework") || Get<ARController>("ARFramework").IsAR || Shown("TutorialTarget"));
+        Assert.False(Shown("ARCameraRig") || Shown("ARFramework") || Get<ARController>("ARFramework").IsAR || Shown("TutorialTarget"));
     }
 
     [Fact]

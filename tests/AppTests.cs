@@ -25,6 +25,24 @@ public class AppTests : AppTest
     }
 
     [Fact]
+    public void OnAMobileDeviceTheArButtonsWeblinksAndMobileTutorialsAreOn()
+    {
+        Application.platform = RuntimePlatform.Android;
+        try { Scene.Start(); } finally { Application.platform = RuntimePlatform.LinuxPlayer; }
+        foreach (var button in ArButtons)
+        {
+            Assert.True(Get<Button>(button).interactable);
+            Assert.Equal(1f, Get<Image>(button).color.a, 3);
+        }
+        Assert.True(Shown("Weblink1") && Shown("Weblink2"));
+        Run("GameController.ButtonFreeplay");
+        Assert.True(Shown("ControlsTutorialMobile"));
+        Assert.False(Shown("ControlsTutorialPC"));
+        Run("frames 60", "press PanPC", "mouse 960 540 1", "frames 1", "mouse 1000 540 1", "axis Mouse X 0.01", "frames 10");
+        Assert.Equal(0, Camera.position.x, 3);
+    }
+
+    [Fact]
     public void ModesSwitchBetweenFreeplayTutorialAndMainMenu()
     {
         Run("GameController.ButtonFreeplay");
@@ -186,6 +204,21 @@ public class AppTests : AppTest
         Assert.True(menu.MenuIsOpen);
         Run("begindrag 430 540", "drag 200 540", "enddrag 200 540", "frames 31");
         Assert.False(menu.MenuIsOpen);
+        Assert.Equal(-900, Find("SubMenu").transform.localPosition.x);
+    }
+
+    [Fact]
+    public void TheMenuFollowsADragRightOfItsPivotInAShiftedCanvasAndSnapsByItsLocalPosition()
+    {
+        Run("GameController.ButtonFreeplay", "frames 31");
+        Find("UI").transform.position = new Vector3(200, 0, 0);
+        // The closed menu's pivot is at screen x 260; the pointer takes hold 30 px right of it.
+        Run("begindrag 290 540", "drag 200 540");
+        Assert.Equal(-900, Find("SubMenu").transform.localPosition.x, 3);
+        Run("drag 340 540");
+        Assert.Equal(-850, Find("SubMenu").transform.localPosition.x, 3);
+        Run("enddrag 340 540", "frames 31");
+        Assert.False(Get<SlideMenu>("SubMenu").MenuIsOpen);
         Assert.Equal(-900, Find("SubMenu").transform.localPosition.x);
     }
 

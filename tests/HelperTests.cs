@@ -19,14 +19,17 @@ public class HelperTests : AppTest
     }
 
     [Theory]
-    [InlineData(UIElementDocker.DOCK_POSITION_H.Left, UIElementDocker.DOCK_POSITION_V.Bottom, -949, -543)]
-    [InlineData(UIElementDocker.DOCK_POSITION_H.Middle, UIElementDocker.DOCK_POSITION_V.Middle, 10, -3)]
-    [InlineData(UIElementDocker.DOCK_POSITION_H.None, UIElementDocker.DOCK_POSITION_V.None, 15, 96)]
-    public void DockerEdges(UIElementDocker.DOCK_POSITION_H horizontal, UIElementDocker.DOCK_POSITION_V vertical, float x, float y)
+    [InlineData(UIElementDocker.DOCK_POSITION_H.Left, UIElementDocker.DOCK_POSITION_V.Bottom, -949, -543, true)]
+    [InlineData(UIElementDocker.DOCK_POSITION_H.Middle, UIElementDocker.DOCK_POSITION_V.Middle, 10, -3, true)]
+    [InlineData(UIElementDocker.DOCK_POSITION_H.None, UIElementDocker.DOCK_POSITION_V.None, 15, 96, true)]
+    // Through a perspective camera the right edge is taken at the near plane, 100 in front of it.
+    [InlineData(UIElementDocker.DOCK_POSITION_H.Right, UIElementDocker.DOCK_POSITION_V.None, 113, 96, false)]
+    public void DockerEdges(UIElementDocker.DOCK_POSITION_H horizontal, UIElementDocker.DOCK_POSITION_V vertical, float x, float y, bool orthographic)
     {
         var docker = new GameObject("Docked", typeof(RectTransform), typeof(UIElementDocker)).GetComponent<UIElementDocker>();
         docker.transform.position = new Vector3(5, 100, 7);
         docker.uiCamera = Get<UnityEngine.Camera>("UICamera");
+        (docker.uiCamera.orthographic, docker.uiCamera.nearClipPlane) = (orthographic, 100);
         docker.elementPositionOffset = new Vector2(10.7f, -3.4f);
         (docker.dockHorizontal, docker.dockVertical) = (horizontal, vertical);
         Run("frames 1");

@@ -54,6 +54,7 @@ public class RulesTests
     [Theory]
     [InlineData(-1, 4, 3)]
     [InlineData(-5, 4, 3)]
+    [InlineData(-4, 4, 0)]
     [InlineData(5, 4, 1)]
     [InlineData(3, 4, 3)]
     [InlineData(1, 4, 1)]

@@ -19,12 +19,12 @@ namespace IxvoZo
         }
 
         /// <summary>
-        /// Maps idx into 0..len-1 cyclically, e.g. idx -1 with len 4 gives 4 + (-1 % 4) = 3.
+        /// Maps idx into 0..len-1 cyclically, e.g. idx -1 with len 4 gives (4 + (-1 % 4)) % 4 = 3.
         /// </summary>
         public static int WrapIndex(int idx, int len)
         {
             if (idx < 0) {
-                idx = len + (idx % len);
+                idx = (len + (idx % len)) % len;
             } else if (idx >= (len - 1)) {
                 idx = idx % len;
             }

@@ -144,13 +144,14 @@ namespace UnityEngine
         public Vector3 position
         {
             get => parent == null ? localPosition : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, localPosition);
-            set
-            {
-                if (parent == null) { localPosition = value; return; }
-                var local = Quaternion.Inverse(parent.rotation) * (value - parent.position);
-                var scale = parent.lossyScale;
-                localPosition = new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
-            }
+            set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            var local = Quaternion.Inverse(rotation) * (point - position);
+            var scale = lossyScale;
+            return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
         public Quaternion rotation

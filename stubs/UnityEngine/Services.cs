@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android }
 
     public enum UserAuthorization { WebCam }
 
@@ -25,7 +25,9 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>The device, which the host sets before the start: a desktop player unless it says otherwise.</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 
         /// <summary>The device's camera permission, which the host sets: a desktop player asks no one.</summary>
         public static bool webCamAuthorized { get; set; } = true;

@@ -17,10 +17,9 @@ namespace Bloc.ARFramework.Examples
 
         public void Toggle_PlacementToggleStateChanged(bool isOn)
         {
-            // The ?. operator skips Unity's destroyed-object check, so an unassigned serialized
-            // field may still be called.
-            placementModeIcon?.SetActive(isOn);
-            rotateModeIcon?.SetActive(!isOn);
+            // Unity's own null check, so an unassigned serialized field is skipped.
+            if (placementModeIcon) placementModeIcon.SetActive(isOn);
+            if (rotateModeIcon) rotateModeIcon.SetActive(!isOn);
         }
 
         protected virtual void Awake()
