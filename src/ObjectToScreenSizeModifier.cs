@@ -26,9 +26,9 @@ public class ObjectToScreenSizeModifier : MonoBehaviour
     void Start()
     {
         //the orthographic camera size provides the height of the component
-        float height = Mathf.RoundToInt((float)uiCamera.orthographicSize * 2f + bleed.y);
+        float height = Mathf.RoundToInt(uiCamera.orthographicSize * 2f + bleed.y);
         //the width = the heidght * screen ratio, adjusted by the second bleed input
-        float width = Mathf.RoundToInt(height * ((float)Screen.width / (float)Screen.height) + (bleed.x));
+        float width = Mathf.RoundToInt(height * ((float)Screen.width / Screen.height) + (bleed.x));
 
         //the 2 if statements determine the scaling to be done to the scene transform or the canvas recttransform component
         if (objectToResize == ObjectToResize.transform)

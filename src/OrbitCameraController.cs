@@ -395,10 +395,7 @@ public class OrbitCameraController : MonoBehaviour
 			}
 			else if(mobileTouchInput && Input.touchCount == 3 && dragEnabled)
 			{
-				
-				Vector2 tempDeltaPos = FixTouchDelta(Input.GetTouch(0));
-				
-				PanAdd(new Vector2(tempDeltaPos.x,tempDeltaPos.y),0.14f);
+				PanAdd(FixTouchDelta(Input.GetTouch(0)),0.14f);
 			}
 			else if(Input.GetAxis("Zoom") > 0)
 			{
@@ -445,9 +442,7 @@ public class OrbitCameraController : MonoBehaviour
 			}
 			else if(mobileTouchInput && Input.touchCount == 1 && dragEnabled) //rotation
 			{
-				Vector2 tempDeltaPos = FixTouchDelta(Input.GetTouch(0));
-				
-				RotationAdd(new Vector2(tempDeltaPos.x,tempDeltaPos.y),0.003f);
+				RotationAdd(FixTouchDelta(Input.GetTouch(0)),0.003f);
 			}
 			else if(Input.GetButton("Rotate") && touchMonitorInput == false && dragEnabled)
 			{
@@ -554,9 +549,9 @@ public class OrbitCameraController : MonoBehaviour
 
 	private static Vector3 FixNegativeRotation(Vector3 rotation)
 	{
-		double xFix = rotation.x < 0 ? rotation.x + 360 : rotation.x;
-		double yFix = rotation.y < 0 ? rotation.y + 360 : rotation.y;
-		double zFix = rotation.z < 0 ? rotation.z + 360 : rotation.z;
-		return new Vector3((float)xFix,(float)yFix,(float)zFix);
+		float xFix = rotation.x < 0 ? rotation.x + 360 : rotation.x;
+		float yFix = rotation.y < 0 ? rotation.y + 360 : rotation.y;
+		float zFix = rotation.z < 0 ? rotation.z + 360 : rotation.z;
+		return new Vector3(xFix,yFix,zFix);
 	}
 }
