@@ -503,7 +503,7 @@ public class GameController : MonoBehaviour
                 {
                     // The callback runs after the prompt closes; permission is checked again
                     // because completion does not mean it was granted.
-                    Application.RequestUserAuthorization(UserAuthorization.WebCam).completed += async => {
+                    Application.RequestUserAuthorization(UserAuthorization.WebCam).completed += operation => {
                         PlayerPrefs.SetInt(camPermissionPref, 1);
 
                         if (Application.HasUserAuthorization(UserAuthorization.WebCam))
