@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class SlideMenu : MonoBehaviour
 {
-    [HeaderAttribute("General")]
+    [Header("General")]
     public Camera uiCamera;
     public Canvas canvas;
     public Image dragHandle; //if not set, will be looked for on the same object
@@ -44,15 +44,15 @@ public class SlideMenu : MonoBehaviour
     private Vector2 dragBoundaryMax;
     private EventTrigger dragHandleEventTrigger;
 
-    [HeaderAttribute("Dragging")]
+    [Header("Dragging")]
     public bool draggingEnabled = true;
-    [RangeAttribute(0f, 1f)]
+    [Range(0f, 1f)]
     public float dragThresholdToClose = 0.5f; //as value in percent of menu size the user has to slide in before the menu closes automatically (between back in closed position and open position)
-    [RangeAttribute(0f, 1f)]
+    [Range(0f, 1f)]
     public float dragThresholdToOpen = 0.5f;
 
-    [HeaderAttribute("Viewport")]
-    [TooltipAttribute("Which cameras will have their viewport sizes adjusted against the slide menu")]
+    [Header("Viewport")]
+    [Tooltip("Which cameras will have their viewport sizes adjusted against the slide menu")]
     public Camera[] viewportAdjustCameras;
     /// <summary>
     /// Added to the uncovered width, in pixels, before that width is divided by Screen.width.
