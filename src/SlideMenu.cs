@@ -160,7 +160,6 @@ public class SlideMenu : MonoBehaviour
         isBeingDragged = true;
 
         Vector3 globalMousePos = uiCamera.ScreenToWorldPoint(data.position);
-        dragOffset = this.rectTransform.position - globalMousePos;
         dragOffset = new Vector3(this.rectTransform.position.x - globalMousePos.x,
             this.rectTransform.position.y - globalMousePos.y, 0f);
 
